@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CoverMenu : MonoBehaviour
+{
+	public GameObject title;
+	public CCText tapScreen;
+	public CCText copyright;
+}
