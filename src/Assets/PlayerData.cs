@@ -42,10 +42,10 @@ public class PlayerData {
 		if (!IsScoreRecord(score)) 
 			return;
 		
-		AccountManager.instance.PublishScore(PuyoGame.instance.scoreTableId, score, null, 
+		AccountManager.instance.StartCoroutine(AccountManager.instance.PublishScore(PuyoGame.instance.scoreTableId, score, null, 
 			delegate(string errorMessage)
 			{
-			});
+			}));
 		
 
 		LinkedListNode<PlayerScore> node = playersScores.First;

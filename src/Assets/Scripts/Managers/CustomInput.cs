@@ -113,4 +113,9 @@ public class CustomInput : MonoBehaviour
 
 		return Input.anyKeyDown || x != 0 && oldX != x || y != 0 && oldY != y;
 	}
+
+	public static bool IsAnyKeyUp ()
+	{
+		return GetButtonUp("MENU") || GetButtonUp("BUTTON") || GetButtonUp("UP") || GetButtonUp("DOWN") || GetButtonUp("LEFT") || GetButtonUp("RIGHT");
+	}
 }

@@ -177,7 +177,7 @@ public class MainMenuState : MenuState
 		}
 		if(inGame)
 		{
-			if(PuyoGame.instance.gameMode != PuyoGame.GameModes.Normal)
+			if(PuyoGame.instance.gameMode != PuyoGame.GameMode.ARCADE)
 			{
 				menuController.mainResumeMenu.helpButton.gameObject.active = false;
 			}
@@ -213,7 +213,7 @@ public class MainMenuState : MenuState
 			newLayout.y -= distance;
 			menuController.mainResumeMenu.newGameButton.transform.localPosition = newLayout;
 			newLayout.y -= distance;
-			if(PuyoGame.instance.gameMode == PuyoGame.GameModes.Normal)
+			if(PuyoGame.instance.gameMode == PuyoGame.GameMode.ARCADE)
 			{
 				menuController.mainResumeMenu.helpButton.transform.localPosition = newLayout;
 				newLayout.y -= distance;

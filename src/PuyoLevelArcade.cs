@@ -1,0 +1,6 @@
+public class PuyoLevelArcade : PuyoLevel
+{
+	public PuyoLevelArcade(PuyoGame game) : base(game)
+	{
+	}
+}
