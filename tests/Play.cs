@@ -59,9 +59,10 @@ static class Play
 		return start == 0 ? new string[0] : lines.Skip(start).Take(Grid.instance.height).ToArray();
 	}
 
+	// Pieces on the board below the two rows where a new pair enters.
 	public static int Count(char letter)
 	{
-		return string.Concat(Board()).Count(c => c == letter);
+		return string.Concat(Board().Skip(2)).Count(c => c == letter);
 	}
 
 	// A piece on the board, made as the game makes them.
