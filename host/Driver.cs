@@ -21,6 +21,8 @@ public static class Driver
 		default: throw new ArgumentException("JELLY_PLATFORM must be editor, phone or tablet, not " + platform);
 		}
 		AdMobUnityProxy.bannerShown = false;	// a fresh launch shows no banner (the editor layout never hides one)
+		PlayerLoop.quitRequested = false;
+		PlayerLoop.openedUrls.Clear();
 		PlayerLoop.LoadScene(scene);
 	}
 

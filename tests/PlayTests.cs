@@ -116,10 +116,10 @@ public class PlayTests
 		Assert.True(Play.Until(() => game.GetCurrentState() == game.statePlay));
 
 		Assert.Equal(0, Play.Count('?'));
-		if(choice == ANGRY)
-			Assert.Equal("..r...", Play.Board()[16]);
+		if(choice == ANGRY)	// an angry piece does nothing by itself
+			Assert.Equal(2, Play.Count('r'));
 		else
-			Assert.Equal(0, Play.Count('r'));
+			Assert.True(Play.Count('r') < 2 && Play.Count('o') + Play.Count('^') + Play.Count('d') == 0, choice + " acted");
 	}
 
 	[Fact]

@@ -11,7 +11,7 @@ namespace UnityEngine
 		public static float frameTime = 1 / 30f;
 		public static int frameCount { get; private set; }
 		public static string currentScene { get; private set; }
-		public static bool quitRequested { get; internal set; }
+		public static bool quitRequested;
 		public static List<string> openedUrls = new List<string>();
 
 		// Every GameObject and Component of the scene (prefabs included), in creation order.
