@@ -7,8 +7,8 @@ public abstract class PuyoLevelTutorial : PuyoLevel
 	protected string textKey;
 	protected int tutorialType = 1;	// 0: bubble alone, 1: bubble and hand on the piece's picture
 	
-	// moves of a turn: { rotations, moves left, moves right }; the turns repeat.
-	protected int[][] turns = { new int[] { 0, 0, 0 } };
+	// how many times each turn's pair is turned before it drops; the turns repeat.
+	protected int[] rotations = { 0 };
 	private int turn = 0;
 	private Piece lastPivot = null;
 	
@@ -31,10 +31,7 @@ public abstract class PuyoLevelTutorial : PuyoLevel
 		if(game.pivotPiece != lastPivot)
 		{
 			lastPivot = game.pivotPiece;
-			int[] moves = turns[turn++ % turns.Length];
-			rotatingCount = moves[0];
-			moveLeftCount = moves[1];
-			moveRightCount = moves[2];
+			rotatingCount = rotations[turn++ % rotations.Length];
 		}
 		base.UpdateInput();
 	}
@@ -62,7 +59,7 @@ public class PuyoLevelTwoColor : PuyoLevelTutorial
 		numberOfColors = 2;
 		pieceBufferLenght = 8;
 		detonatorRate = 0.25f;
-		turns = new int[][] { new int[] { 1, 0, 0 } };
+		rotations = new int[] { 1 };
 	}
 }
 
@@ -76,7 +73,7 @@ public class PuyoLevelAngryPiece : PuyoLevelTutorial
 		pieceBufferLenght = 4;
 		detonatorRate = 0.25f;
 		angryRate = 0.25f;
-		turns = new int[][] { new int[] { 0, 0, 0 }, new int[] { 1, 0, 0 } };
+		rotations = new int[] { 0, 1 };
 	}
 }
 
@@ -89,7 +86,7 @@ public class PuyoLevelBomb : PuyoLevelTutorial
 		numberOfColors = 2;
 		pieceBufferLenght = 4;
 		bombRate = 0.25f;
-		turns = new int[][] { new int[] { 1, 0, 0 } };
+		rotations = new int[] { 1 };
 	}
 }
 
@@ -114,7 +111,7 @@ public class PuyoLevelDiamond : PuyoLevelTutorial
 		numberOfColors = 2;
 		pieceBufferLenght = 4;
 		diamondRate = 0.25f;
-		turns = new int[][] { new int[] { 1, 0, 0 }, new int[] { 0, 0, 0 } };
+		rotations = new int[] { 1, 0 };
 	}
 }
 
@@ -128,7 +125,7 @@ public class PuyoLevelUnknownPiece : PuyoLevelTutorial
 		pieceBufferLenght = 6;
 		detonatorRate = 0.16f;
 		unknownRate = 0.16f;
-		turns = new int[][] { new int[] { 0, 0, 0 }, new int[] { 1, 0, 0 }, new int[] { 1, 0, 0 } };
+		rotations = new int[] { 0, 1, 1 };
 	}
 }
 
