@@ -158,7 +158,14 @@ public static class Driver
 			s.Append("field ").Append(GUI.lastTextField).Append('\n');
 		foreach(GameObject go in Scenes.shown)
 			if(go && go.active)
-				s.Append("show ").Append(go.name).Append('\n');
+				s.Append("show ").Append(go.name).Append(PointedText(go)).Append('\n');
+		if(game)
+			foreach(GameObject b in new[] { game.leftButton, game.rightButton, game.downButton, game.changeButton, game.pauseButton })
+				if(b.active)
+				{
+					Vector3 p = game.guiCamera.WorldToScreenPoint(b.transform.position);
+					s.Append("button ").Append(b.name).Append(" at ").Append((int)p.x).Append(' ').Append((int)p.y).Append('\n');
+				}
 		if(AdMobUnityProxy.bannerShown)
 			s.Append("banner shown\n");
 		Grid grid = Grid.instance;
@@ -184,6 +191,27 @@ public static class Driver
 				.Append(" karma ").Append(game.stateCrates.karma.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
 		}
 		return s.ToString().TrimEnd('\n');
+	}
+
+	// A hand on a menu points at the text on its right, at its height.
+	static string PointedText(GameObject hand)
+	{
+		if(hand != Scenes.menu.handle && (hand != TutorialManager.instance.hand || TutorialManager.instance.tutorialActive))
+			return "";
+		GameObject pointed = null;
+		float best = float.MaxValue;
+		foreach(GameObject go in PlayerLoop.sceneObjects)
+		{
+			if(!go.active || !go.GetComponent<CCText>())
+				continue;
+			Vector3 d = go.renderer.bounds.center - hand.transform.position;
+			if(d.x > 0 && Mathf.Abs(d.y) + 0.01f * d.x < best)
+			{
+				best = Mathf.Abs(d.y) + 0.01f * d.x;
+				pointed = go;
+			}
+		}
+		return pointed ? " at " + pointed.name : "";
 	}
 
 	static char Letter(Piece p)

@@ -211,8 +211,8 @@ public static class Scenes
 			esults[i] = Obj(esultNames[i], null, 0, 0.2f, 0.4f, 0.12f, -0.5f, false);
 		GameObject leftButton = Box("leftButton", null, -0.25f, -0.46f, 0.1f, 0.07f, 0, false);
 		GameObject rightButton = Box("rightButton", null, -0.13f, -0.46f, 0.1f, 0.07f, 0, false);
-		GameObject changeButton = Box("changeButton", null, 0.13f, -0.46f, 0.1f, 0.07f, 0, false);
-		GameObject downButton = Box("downButton", null, 0.25f, -0.46f, 0.1f, 0.07f, 0, false);
+		GameObject changeButton = Box("changeButton", null, 0.25f, -0.46f, 0.1f, 0.07f, 0, false);
+		GameObject downButton = Box("downButton", null, 0.06f, -0.46f, 0.1f, 0.07f, 0, false);
 		GameObject pauseButton = Box("pauseButton", null, -0.29f, 0.45f, 0.07f, 0.07f, 0, false);
 
 		// Piece prefabs.
@@ -442,6 +442,6 @@ public static class Scenes
 		p.guiCamera = guiCamera;
 
 		shown = new GameObject[] { readyIcon, gameOverIcon, esults[0], esults[1], esults[2], esults[3], esults[4],
-			roulette.gameObject, levelGraphics.ccText.gameObject, handle, tm.hand };
+			roulette.gameObject, main.audioOff, handle, tm.hand };
 	}
 }
