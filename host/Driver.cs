@@ -152,7 +152,7 @@ public static class Driver
 		{
 			CCText text = go.active ? go.GetComponent<CCText>() : null;
 			if(text)
-				s.Append("text ").Append(go.name).Append(": ").Append((text.Text ?? "").Replace("\n", "\\n")).Append('\n');
+				s.Append("text ").Append(go.name).Append(": ").Append((text.Text ?? "").Replace("\n", "\\n")).Append(text.Modifier ? " (gradient)" : "").Append('\n');
 		}
 		if(GUI.lastTextField != null && GUI.lastTextFieldFrame == PlayerLoop.frameCount)
 			s.Append("field ").Append(GUI.lastTextField).Append('\n');
