@@ -16,11 +16,9 @@ public class AccountTests
 		PlayerData.SaveScoreRecord("Bob", 300, 1);
 		Play.Run("tap globalHighscoreButton", "frames 4");
 		string screen = Driver.Screen();
-		Assert.Contains("text globalHighscoreMenu.playerName0: player1\ntext globalHighscoreMenu.playerScore0: 500\ntext globalHighscoreMenu.playerLevel0: 1", screen);
-		Assert.Contains("text globalHighscoreMenu.playerName1: player2\ntext globalHighscoreMenu.playerScore1: 300\ntext globalHighscoreMenu.playerLevel1: 2", screen);
+		Assert.Contains("text globalHighscoreMenu.playerName0: player1 (gradient)\ntext globalHighscoreMenu.playerScore0: 500 (gradient)\ntext globalHighscoreMenu.playerLevel0: 1 (gradient)", screen);
+		Assert.Contains("text globalHighscoreMenu.playerName1: player2\ntext globalHighscoreMenu.playerScore1: 300\ntext globalHighscoreMenu.playerLevel1: 2\n", screen);
 		Assert.DoesNotContain("playerName2", screen);
-		Assert.Same(Play.menu.gradientTextModifier, Play.menu.globalHighscoreMenu.playerName[0].Modifier);
-		Assert.Null(Play.menu.globalHighscoreMenu.playerName[1].Modifier);
 
 		Play.Run("press MENU");
 		Assert.Contains("menu MainMenuState", Driver.Screen());
