@@ -1,5 +1,6 @@
 // Runs the game from text commands (frames, buttons, taps, typing) the way Unity's player loop would, and prints the screen.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
@@ -186,6 +187,19 @@ public static class Driver
 					s.Append(cells[x, y]);
 				s.Append('\n');
 			}
+			// Each complex piece once, at its top-left cell: the first of its cells the rows reach.
+			List<Piece> complex = new List<Piece>();
+			for(int y = 0; y < grid.height; y++)
+				for(int x = 0; x < grid.width; x++)
+				{
+					Piece p = grid.GetPiece(x, y);
+					if(p != null && p.GetPieceSize() > 1 && !complex.Contains(p))
+					{
+						complex.Add(p);
+						s.Append("complex ").Append(p.sizeX).Append('x').Append(p.sizeY).Append(' ').Append(Letter(p))
+							.Append(" at ").Append(x).Append(' ').Append(y).Append('\n');
+					}
+				}
 			s.Append("next ").Append(Letter(game.nextPivot)).Append(Letter(game.nextRotating)).Append('\n');
 			s.Append("score ").Append(game.GetScore()).Append(" level ").Append(game.GetLevel() + 1)
 				.Append(" karma ").Append(game.stateCrates.karma.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
@@ -196,7 +210,7 @@ public static class Driver
 	// A hand on a menu points at the text on its right, at its height.
 	static string PointedText(GameObject hand)
 	{
-		if(hand != Scenes.menu.handle && (hand != TutorialManager.instance.hand || TutorialManager.instance.tutorialActive))
+		if(!Scenes.menu || hand != Scenes.menu.handle && (hand != TutorialManager.instance.hand || TutorialManager.instance.tutorialActive))
 			return "";
 		GameObject pointed = null;
 		float best = float.MaxValue;

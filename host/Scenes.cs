@@ -6,7 +6,7 @@ public static class Scenes
 {
 	public static PuyoGame game;
 	public static MenuController menu;
-	// What the screen print lists as "show NAME" when active: icons, esults, roulette, level banner, menu handle, tutorial hand.
+	// What the screen print lists as "show NAME" when active: the logos and loading picture; icons, esults, roulette, level banner, menu handle, tutorial hand.
 	public static GameObject[] shown = new GameObject[0];
 
 	public static void Register()
@@ -93,6 +93,7 @@ public static class Scenes
 		s.loading = Obj("loading", null, 0, -0.3f, 0.3f, 0.06f, -1);
 		s.loadingBackground = Obj("loadingBackground", null, 0, 0, 0.667f, 1);
 		s.logoTimes = new float[] { 1, 1 };
+		shown = new GameObject[] { s.logos[0], s.logos[1], s.loading };
 	}
 
 	// A piece prefab: PieceGraphics with explosion, eyes, mouth and the karma timer's number.

@@ -11,8 +11,10 @@ public class MenuTests
 		Environment.SetEnvironmentVariable("JELLY_PREFS", Play.TempFile());
 		Driver.Start("MenuScene");
 		Play.Run("frames 10");
-		Assert.Contains("scene MenuScene", Driver.Screen());
-		Play.Run("frames 80");
+		Assert.Matches("^scene MenuScene  frame [0-9]+\nshow logo1$", Driver.Screen());
+		Play.Run("frames 30");
+		Assert.EndsWith("\nshow logo2", Driver.Screen());
+		Play.Run("frames 50");
 		string screen = Driver.Screen();
 		Assert.Contains("menu CoverMenuState", screen);
 		Assert.Contains("text tapScreen: Tap the screen", screen);

@@ -52,6 +52,8 @@ public class PlayTests
 		Piece complex = Grid.instance.GetPiece(1, 14);
 		Assert.Equal(new[] { 2, 3 }, new[] { complex.sizeX, complex.sizeY });
 		Assert.Same(complex, Grid.instance.GetPiece(2, 16));
+		Assert.Single(Driver.Screen().Split('\n'), line => line.StartsWith("complex "));
+		Assert.Contains("\n.rr...\ncomplex 2x3 r at 1 14\nnext ", Driver.Screen());
 	}
 
 	[Fact]
