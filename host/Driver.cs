@@ -187,19 +187,13 @@ public static class Driver
 					s.Append(cells[x, y]);
 				s.Append('\n');
 			}
-			// Each complex piece once, at its top-left cell: the first of its cells the rows reach.
-			List<Piece> complex = new List<Piece>();
-			for(int y = 0; y < grid.height; y++)
-				for(int x = 0; x < grid.width; x++)
-				{
-					Piece p = grid.GetPiece(x, y);
-					if(p != null && p.GetPieceSize() > 1 && !complex.Contains(p))
-					{
-						complex.Add(p);
-						s.Append("complex ").Append(p.sizeX).Append('x').Append(p.sizeY).Append(' ').Append(Letter(p))
-							.Append(" at ").Append(x).Append(' ').Append(y).Append('\n');
-					}
-				}
+			// Each complex piece (a normal one bigger than a cell) once, at its top-left cell.
+			List<Piece> normal = new List<Piece>();
+			grid.GetPieceOfType(normal, Piece.PieceType.NORMAL);
+			foreach(Piece p in normal)
+				if(p.GetPieceSize() > 1)
+					s.Append("complex ").Append(p.sizeX).Append('x').Append(p.sizeY).Append(' ').Append(Letter(p))
+						.Append(" at ").Append(p.gridX).Append(' ').Append(p.gridY).Append('\n');
 			s.Append("next ").Append(Letter(game.nextPivot)).Append(Letter(game.nextRotating)).Append('\n');
 			s.Append("score ").Append(game.GetScore()).Append(" level ").Append(game.GetLevel() + 1)
 				.Append(" karma ").Append(game.stateCrates.karma.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
