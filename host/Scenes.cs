@@ -443,6 +443,6 @@ public static class Scenes
 		p.guiCamera = guiCamera;
 
 		shown = new GameObject[] { readyIcon, gameOverIcon, esults[0], esults[1], esults[2], esults[3], esults[4],
-			roulette.gameObject, main.audioOff, handle, tm.hand };
+			roulette.gameObject, levelGraphics.ccText.gameObject, main.audioOff, handle, tm.hand };
 	}
 }

@@ -10,6 +10,7 @@ public class Framework : MonoBehaviour {
  public float border = 0.1f;
  private Vector3[] vertices = new Vector3[16];
  private Vector2[] uv = new Vector2[16];
+ private Mesh mesh;
 
  private int[] strip = new int[] {
   0, 4, 1, 5, 2, 6, 3, 7,
@@ -95,7 +96,7 @@ public class Framework : MonoBehaviour {
    vertices[i] = temp;
   }
 
-  Mesh mesh = new Mesh();
+  if (mesh == null) mesh = new Mesh();
   GetComponent<MeshFilter>().mesh = mesh;
   MeshRenderer renderer = GetComponent<MeshRenderer>();
   renderer.castShadows = false;

@@ -380,6 +380,7 @@ public class PuyoStateExplode : PuyoGameState {
 			{
 				game.Exult(game.currentComboCounter);
 				game.SetCurrentState(game.stateFall);	
+				return;
 			}
 			timer -= explodeStep;
 		}
@@ -776,7 +777,7 @@ public class PuyoStateGameOver : PuyoGameState
 	{
 		base.Update ();
 		
-		if (Input.touchCount > 0 || CustomInput.IsAnyKeyUp() || Input.GetMouseButtonDown(0))
+		if ((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began) || CustomInput.IsAnyKeyUp() || Input.GetMouseButtonDown(0))
 		{
 			if(PlayerData.IsScoreRecord(game.GetScore()))
 			{

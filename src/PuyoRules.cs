@@ -59,7 +59,13 @@ public class PuyoRules
             if (visited[currentX, currentY])
                 continue;
 
-            visited[currentX, currentY] = true;
+            for (int y = 0; y < currentPiece.sizeY; ++y)
+            {
+                for (int x = 0; x < currentPiece.sizeX; ++x)
+                {
+                    visited[currentX + x, currentY + y] = true;
+                }
+            }
 
             if (currentPiece != null)
             {

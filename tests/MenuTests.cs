@@ -130,6 +130,10 @@ public class MenuTests
 		for(int i = 0; i < PlayerData.RECORD_COUNT; i++)
 			PlayerData.SaveScoreRecord("Best", 1000, 5);
 		FillColumnToTheTop();
+		Input.SetTouch(new Vector2(160, 240), TouchPhase.Stationary);	// a finger still on the screen from play
+		Play.Run("frames 2");
+		Assert.Contains("menu none", Driver.Screen());
+		Input.ClearTouch();
 		Play.Run("press BUTTON");
 		Assert.Contains("menu CoverMenuState", Driver.Screen());
 	}
@@ -153,7 +157,7 @@ public class MenuTests
 		Play.ToMainMenu(platform: "phone");
 		Assert.Equal(PuyoGame.DeviceType.PHONE, Play.game.currentDevice);
 		Assert.Contains("banner shown", Driver.Screen());
-		Assert.True(Play.game.bannerHeight > 0);
+		Assert.Equal((50 * 240 / 160f + 1) / 800, Play.game.bannerHeight, 5);	// a phone's banner is 50 dp high
 		Vector3 topRight = Play.game.camera.ViewportToWorldPoint(new Vector3(1, 1, 0));
 		Transform change = Play.game.changeButton.transform;
 		Assert.Equal(topRight.x - change.localScale.x * 0.75f, change.position.x, 3);

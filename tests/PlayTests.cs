@@ -166,6 +166,7 @@ public class PlayTests
 		Play.Drop(ANGRY, RED, DETONATOR, RED);
 		Assert.Equal(1, game.GetLevel());
 		Assert.Contains("text levelText: Level 2", Driver.Screen());
+		Assert.Contains("show levelText", Driver.Screen());
 		Assert.True(game.desiredFallTime < fallTime);
 		Assert.NotSame(background, Background.instance.frontImage.renderer.sharedMaterial);
 

@@ -45,6 +45,10 @@ public class RulesTests
 		Assert.DoesNotContain(redBehindGreen, pieces);
 		Assert.DoesNotContain(farAngry, pieces);
 
+		Piece bigYellow = Put(Piece.PieceType.NORMAL, Piece.ColorPiece.YELLOW, 2, 4, 2, 2);
+		Put(Piece.PieceType.NORMAL, Piece.ColorPiece.YELLOW, 4, 5);	// touches the big piece again, on another of its cells
+		Assert.Single(Exploding(Put(Piece.PieceType.DETONATOR, Piece.ColorPiece.YELLOW, 1, 5)), p => p == bigYellow);
+
 		Piece lonely = Put(Piece.PieceType.DETONATOR, Piece.ColorPiece.BLUE, 5, 10);
 		Assert.Empty(PuyoRules.GetExplosionTrees(lonely));
 	}

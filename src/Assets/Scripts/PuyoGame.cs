@@ -811,6 +811,7 @@ public class PuyoGame : Game
     public void WebScoreRecord(string nothing) 
     {
         webAck = true;
+        webRecord = true;
     }
     
     public bool IsWebScoreRecord()
@@ -828,7 +829,7 @@ public class PuyoGame : Game
                 androidBannerHeightInDp = 90.0f;
             } //else iphone
         } else {
-            if(Screen.width > 360) { //tablet
+            if(currentDevice == DeviceType.TABLET) { //tablet
                 androidBannerHeightInDp = 90.0f;
             } //else phone
         }

@@ -64,10 +64,10 @@ public class CustomInput : MonoBehaviour
 		
 		switch (button)
 		{
-		case "UP":		value |= (y == 0 && oldY != -y); break;
-		case "DOWN":	value |= (y == 0 && oldY != y); break;
-		case "LEFT":	value |= (x == 0 && oldX != -x); break;
-		case "RIGHT":	value |= (x == 0 && oldX != x); break;
+		case "UP":		value |= (y == 0 && oldY == -1); break;
+		case "DOWN":	value |= (y == 0 && oldY == 1); break;
+		case "LEFT":	value |= (x == 0 && oldX == -1); break;
+		case "RIGHT":	value |= (x == 0 && oldX == 1); break;
 		}
 		
 		return value;

@@ -46,6 +46,7 @@ public class GlobalHighscoresMenuState : MenuState
 	protected IEnumerator LoadHighscores(int maxScore)
 	{
 		bool error = false;
+		LinkedList<ScoreLabel> labels = scoreLabels;
 		
 		yield return menuController.StartCoroutine(AccountManager.instance.PublishScore(PuyoGame.instance.scoreTableId, maxScore, null, (errorMessage) =>
 		{
@@ -68,7 +69,7 @@ public class GlobalHighscoresMenuState : MenuState
 			handleError(errorMessage);
 		}));
 		
-		if(error)
+		if(error || labels != scoreLabels)
 		{
 			yield break;
 		}
@@ -87,7 +88,7 @@ public class GlobalHighscoresMenuState : MenuState
 		yield return menuController.StartCoroutine(AccountManager.instance.GetUsername(username =>
 		{
 			menuController.connectingMenu.gameObject.SetActiveRecursively(false);
-			if(menuController.currentMenuState == this)
+			if(menuController.currentMenuState == this && labels == scoreLabels)
 			{
 				SetMenu(username);
 				menuController.backButton.SetActiveRecursively(true);

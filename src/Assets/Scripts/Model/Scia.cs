@@ -69,7 +69,7 @@ public class Scia : MonoBehaviour {
 		}else{
 			color.r = 1f;
 			color.g = 0f;
-			color.b = 1f - (shift - 0.9f)/0.15f;
+			color.b = 1f - (shift - 0.9f)/0.1f;
 		}
 
 
