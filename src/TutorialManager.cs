@@ -211,7 +211,7 @@ public class TutorialManager : MonoBehaviour
             }
 
 
-            if (verticalValue != 0 && Time.time - lastKeyPressTime > 0.2f)
+            if (verticalValue != 0 && Time.time - lastKeyPressTime > MenuState.KEY_REPEAT_TIME)
             {
                 lastKeyPressTime = Time.time;
 

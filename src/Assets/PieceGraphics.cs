@@ -221,7 +221,7 @@ public class PieceGraphics : MonoBehaviour
 	{
 		if (mouthSprite) {
 			
-			mouthSprite.Play(1);
+			mouthSprite.Play(MouthSprite.ANIMATION_SMILE);
 		}
 	}
 }
