@@ -21,9 +21,7 @@ public class PuyoGameState : GameState {
 			
 			// Pause ⇒ ∀ state
 			
-			float h = 0.0f;
-			
-			h = (Screen.height * (1-game.bannerHeight));
+			float h = Screen.height * (1-game.bannerHeight);
 			
 			if(t.position.y > h * 0.865f)
 			{										
@@ -104,7 +102,7 @@ public class PuyoStateCrates : GameState {
 	public void UpdateKarma(float newKarma)
 	{
 		karma = Mathf.Clamp01(karma + newKarma);
-		((PuyoGame)game).karmaBar.currentSize = ((PuyoGame)game).stateCrates.karma;
+		((PuyoGame)game).karmaBar.currentSize = karma;
 	}
 	
 	public override void Update() {

@@ -508,14 +508,14 @@ public class PuyoGame : Game
     public void nextPieces()
     {
         Piece np, nr;
-        np =  nextPivot as Piece;
+        np =  nextPivot;
         np.graphics.transform.parent = gridTransform;
         np.setPosition(2,0);
         pivotPiece=np;
         np.graphics.Invalidate();
         np.graphics.Update();
         
-        nr =  nextRotating as Piece;
+        nr =  nextRotating;
         nr.graphics.transform.parent = gridTransform;
         
         
@@ -593,7 +593,7 @@ public class PuyoGame : Game
             PieceGraphics pg=content.GetComponent<PieceGraphics>();
             np.graphics=pg;
             pg.piece=np;
-            np.colorPiece = (Piece.ColorPiece) pieceColors.GetValue(col);
+            np.colorPiece = pieceColors[col];
             pg.number.renderer.material = timerMaterials[np.karmaValue-1];
             pg.transform.parent=gridTransform;
             np.setPosition(i,0,0);
@@ -647,7 +647,7 @@ public class PuyoGame : Game
                 SetLevel(Mathf.Clamp(GetLevel()+1,0,MAX_LEVEL) );
                 Background.instance.ChangeBackground();
             }
-            stateCrates.UpdateKarma(-((float)exp*0.05f));
+            stateCrates.UpdateKarma(-(exp*0.05f));
         }
     }
     
