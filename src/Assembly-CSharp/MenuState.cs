@@ -82,8 +82,8 @@ public abstract class MenuState {
 
 		menuController.handle.active = true;
 		
-		Bounds intermediateReference = menuElement.renderer.bounds;
-		float x = intermediateReference.extents.x;
+		Bounds elementBounds = menuElement.renderer.bounds;
+		float x = elementBounds.extents.x;
 		
 		MeshFilter mf = menuElement.GetComponent<MeshFilter>();
 		
@@ -101,7 +101,7 @@ public abstract class MenuState {
 		}
 		Bounds handleBounds = menuController.handle.renderer.bounds;
 		
-		Vector3 referencePos = intermediateReference.center + Vector3.left*(x+handleBounds.extents.x);
+		Vector3 referencePos = elementBounds.center + Vector3.left*(x+handleBounds.extents.x);
 
 		Transform handleTransform = menuController.handle.transform;
 		handleTransform.position = referencePos;

@@ -133,13 +133,13 @@ public class PieceGraphics : MonoBehaviour
 			{
 				currentAngle = Mathf.LerpAngle(currentAngle, destAngle, 8.0f * Time.deltaTime);
 				
-				Vector3 velocity;
+				Vector3 offset;
 				
 				float dr = currentAngle * Mathf.PI / 180.0f;
 				
-				velocity = UnityEngine.Vector3.up * Mathf.Sin(dr) * cellHeight + cellWidth*UnityEngine.Vector3.right * Mathf.Cos(dr);
+				offset = UnityEngine.Vector3.up * Mathf.Sin(dr) * cellHeight + cellWidth*UnityEngine.Vector3.right * Mathf.Cos(dr);
 				
-				desiredPosition = pivot.graphics.transform.localPosition + velocity;
+				desiredPosition = pivot.graphics.transform.localPosition + offset;
 				
 			}
 			else 
