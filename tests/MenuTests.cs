@@ -1,4 +1,4 @@
-// The menu jobs, run from the host as a player would.
+// The menus, run from the host as a player would.
 using System;
 using UnityEngine;
 using Xunit;
